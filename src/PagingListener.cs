@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public interface PagingListener
+{
+	/// <summary>
+	/// Called with the current page and the page total.
+	/// </summary>
+	void onPageChanged(int currentPage, int allPages);
+}
