@@ -36,6 +36,10 @@ public class ClickableImage  {
 		this.enabled =enabled;
 	}
 	
+	public ClickableImage(Texture texture, float scale, int posx, int posy) : this(texture, scale, posx, posy, null, false)
+	{
+	}
+	
 	public void	setXOffset(float xx)
 	{
 		offsetx = xx;

@@ -33,7 +33,7 @@ public class IntroInfo : GUIRendererObject
 		// Called from the constructor so subclasses can reserve room for more button rows before
 		// labelHeight is computed.
 		buttonsRows = this.getButtonsRowsNumber();
-		currentSkin = f.getGUISkinForScreenWidth(Screen.width);
+		currentSkin = multiResS.getGUISkinForScreenWidth(Screen.width);
 		buttonHeight = buttonHeightPerc*Screen.height;
 		
 		boxHeight = (1 - topMargin)*Screen.height;

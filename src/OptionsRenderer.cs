@@ -49,7 +49,7 @@ public class OptionsRenderer : GUIRendererObject {
 	}
 	
 	private void renderTitleCaption () {
-		GUI.skin = g;	
+		GUI.skin = guiSkin;	
 		GUI.Label(new Rect(currentX,topLabelCapt,Screen.width,labelHeight),titleCaption);
 	}
 	

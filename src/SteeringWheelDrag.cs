@@ -21,6 +21,12 @@ public class SteeringWheelDrag : SteeringWheel
     /// </summary>
     private float maxTurnAngle = 120;
 
+    protected override void handleSteeringWheel()
+    {
+        getCurrentInputAngleDrag();
+        updateWheelPositionWhenUp();
+    }
+
     protected void handleTouchUp()
     {
         if (steeringWheelFingerId != -1)
