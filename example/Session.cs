@@ -52,7 +52,7 @@ public class Session
 	public static Vector2? Find(string text)
 	{
 		var named = Host.DrawList.Where(e => OnScreen(e.Rect) && string.Equals(e.Text, text, StringComparison.OrdinalIgnoreCase));
-		DrawEntry entry = named.FirstOrDefault(e => e.Interactive && e.Enabled) ?? named.FirstOrDefault();
+		DrawEntry entry = named.FirstOrDefault(e => (e.Interactive || e.Kind == "Texture") && e.Enabled) ?? named.FirstOrDefault();
 		if (entry != null) return entry.Rect.center;
 		GameObject target = GameObject.Find(text);
 		if (target == null || Camera.main == null) return null;

@@ -244,6 +244,7 @@ public class GameManagerScript : MonoBehaviour
 		}
 		if (playerCars.Count <= 0)
 		{
+			setCurrentCarId(-1);
 			return false;
 		}
 		playerCarById = (GameObject)playerCars[0];

@@ -12,7 +12,8 @@ namespace UnityEngine
 		public Rect Rect;
 		public string Text;
 		public bool Enabled;
-		public bool Interactive => Kind != "Label" && Kind != "Box" && Kind != "Rotate";
+		/// <summary>A control that takes taps; labels, boxes and drawn textures don't.</summary>
+		public bool Interactive => Kind != "Label" && Kind != "Box" && Kind != "Rotate" && Kind != "Texture";
 		public override string ToString() => $"{Kind} \"{Text}\" [{Rect}]{(Enabled ? "" : " disabled")}";
 	}
 
