@@ -319,7 +319,7 @@ public static class Levels
 			e.allowedOpponentsCars = opponentCars;
 		});
 		Checkpoints(engine);
-		Add<RaldaraRaceGUIOpponentsRace>(engine.gameObject);
+		Add<RaldaraRaceGUIOpponentsRace>(engine.gameObject, g => g.raceTitle = "OPPONENTS RACE");
 		CollectableContainer checkpoints = Add<CollectableContainer>(Obj("CheckpointList"), c => c.collectablesArray = engine.checkpointsArray);
 		engine.checkpointMap = MapOf(checkpoints);
 		Waypoints();
