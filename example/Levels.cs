@@ -103,7 +103,7 @@ public static class Levels
 				Add<Rigidbody>(go);
 				Add<AudioSource>(go, a => a.clip = Clip("engine"));
 				Box(Obj("Body", go.transform), 2, 1.5f, 4, false);
-				Obj("gunMountPoint", go.transform, 0, 1, 0.5f);
+				Obj("gunMountPoint", go.transform, 0, 0.5f, 0.5f);
 				Add<BlobShadowController>(Obj("Shadow", go.transform));
 			});
 			opponentCars[i] = Host.Prefab("Opponent" + (i + 1), go =>

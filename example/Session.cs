@@ -36,6 +36,9 @@ public class Session
 				if (at.HasValue) Hold(at.Value, seconds);
 				else output.WriteLine("nothing to hold there");
 				break;
+			case "drag":
+				Drag(new Vector2(Number(words[1]), Number(words[2])), new Vector2(Number(words[3]), Number(words[4])), Number(words[5]));
+				break;
 			case "key": Host.KeyDown(Enum.Parse<KeyCode>(words[1], true)); Host.RunSeconds(ClickSeconds); break;
 			case "input": Host.SetAxis(words[1], Number(words[2])); Host.RunFrames(1); break;
 			case "tilt": Host.Tilt(new Vector3(Number(words[1]), Number(words[2]), Number(words[3]))); Host.RunFrames(1); break;
@@ -77,6 +80,19 @@ public class Session
 	{
 		Host.Press(at);
 		Host.RunSeconds(seconds);
+		Host.Release();
+		Host.RunFrames(1);
+	}
+
+	/// <summary>Presses at from, moves to to over the seconds, keeps it there a frame, then releases.</summary>
+	public void Drag(Vector2 from, Vector2 to, float seconds)
+	{
+		int frames = Math.Max(1, (int)Math.Ceiling(seconds / Host.Step));
+		for (int i = 0; i <= frames; i++)
+		{
+			Host.Press(from + (to - from) * ((float)i / frames));
+			Host.RunFrames(1);
+		}
 		Host.Release();
 		Host.RunFrames(1);
 	}

@@ -45,6 +45,16 @@ public class Play
 	public static bool Shows(string text) => Host.DrawList.Any(e => e.Text.Contains(text));
 	public static DrawEntry Control(string text) => Host.DrawList.First(e => e.Text == text);
 
+	/// <summary>A saved game with these cars and parts, at the start of a race on the location.</summary>
+	public static Play Racing(string location = "TIME RACE", string cars = "1/-1/-1/-1", string parts = "", int control = 0, int seed = 1)
+	{
+		return new Play(seed, save: () => Save.Write(0, cars, parts, int.Parse(cars.Split('/')[0]), control)).Start().OpenRace(location).StartRace();
+	}
+
+	public static float Mph => Car.rigidbody.velocity.magnitude * 2.23693633f;
+	/// <summary>The car's heading in degrees, -180..180, positive to the right.</summary>
+	public static float Heading => Mathf.Atan2(Car.transform.forward.x, Car.transform.forward.z) * Mathf.Rad2Deg;
+
 	/// <summary>Past the news box, onto the main menu.</summary>
 	public Play Start()
 	{

@@ -263,7 +263,7 @@ namespace UnityEngine
 		public static void RunFrames(int count) { for (int i = 0; i < count; i++) Engine.RunFrame(); }
 		public static void RunSeconds(float seconds) => RunFrames((int)Math.Ceiling(seconds / Step - 1e-3));
 
-		/// <summary>Presses the pointer at a GUI point (y down) from the next frame on, until Release.</summary>
+		/// <summary>Presses the pointer at a GUI point (y down) from the next frame on, until Release; pressed already, it moves there.</summary>
 		public static void Press(Vector2 guiPoint) { Input.pointerDown = true; Input.pointerGui = guiPoint; }
 		public static void Release() => Input.pointerDown = false;
 		/// <summary>Presses for one frame and releases on the next.</summary>
