@@ -20,16 +20,6 @@ public class GenericCar : MonoBehaviour {
 	public Transform[] frontWheels = new Transform[0];
 	public Transform[] rearWheels = new Transform[0];
 	
-	/// <summary>
-	/// Forward acceleration, braking and reverse in m/s per second at full input.
-	/// </summary>
-	public float acceleration = 8f;
-	public float brakeDeceleration = 16f;
-	public float reverseAcceleration = 4f;
-	public float handbrakeDeceleration = 30f;
-	public float dragDeceleration = 3f;
-	public int numberOfGears = 5;
-	
 	protected GameManagerScript gameManager;
 	protected float throttle;
 	protected float steer;
@@ -37,6 +27,15 @@ public class GenericCar : MonoBehaviour {
 	protected bool canDrive;
 	protected bool canSteer;
 	
+	/// <summary>
+	/// Forward acceleration, braking and reverse in m/s per second at full input.
+	/// </summary>
+	private float acceleration = 8f;
+	private float brakeDeceleration = 16f;
+	private float reverseAcceleration = 4f;
+	private float handbrakeDeceleration = 30f;
+	private float dragDeceleration = 3f;
+	private int numberOfGears = 5;
 	private bool handbrake;
 	private float enginePower;
 	private int currentGear;

@@ -5,8 +5,8 @@ using UnityEngine;
 public class SmoothFollow : MonoBehaviour
 {
 	public Transform target;
-	public float distance = 10f;
-	public float height = 5f;
+	private float distance = 10f;
+	private float height = 5f;
 
 	private void LateUpdate()
 	{

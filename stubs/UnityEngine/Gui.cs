@@ -56,7 +56,7 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public bool loop;
-		public float pitch = 1f, volume = 1f;
+		public float pitch = 1f;
 		public bool isPlaying { get; private set; }
 		/// <summary>Plays nothing: records the clip's name for the host.</summary>
 		public void Play()
@@ -69,7 +69,7 @@ namespace UnityEngine
 		{
 			base.CopyFrom(source, map);
 			AudioSource a = (AudioSource)source;
-			clip = a.clip; loop = a.loop; pitch = a.pitch; volume = a.volume;
+			clip = a.clip; loop = a.loop; pitch = a.pitch;
 		}
 	}
 

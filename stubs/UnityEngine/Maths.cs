@@ -130,7 +130,6 @@ namespace UnityEngine
 			}
 			return q.Normalized();
 		}
-		public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
 
 		Quaternion Normalized()
 		{
