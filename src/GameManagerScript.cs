@@ -232,8 +232,8 @@ public class GameManagerScript : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Returns false when no cars remain or the first remaining car has no CarItem. Otherwise the
-	/// first car becomes current, using its destPrefabId.
+	/// Returns false when no cars remain (then no car is current) or the first remaining car has no
+	/// CarItem. Otherwise the first car becomes current, using its destPrefabId.
 	/// </summary>
 	public bool removePlayerCarById(int idCar)
 	{
