@@ -178,7 +178,7 @@ public class GenericCar : MonoBehaviour {
 	/// </summary>
 	protected void CalculateEnginePower(Vector3 relativeVelocity)
 	{
-		float speed = transform.InverseTransformDirection(rigidbody.velocity).z;
+		float speed = forwardSpeed();
 		if (throttle == 0 || handbrake) {
 			enginePower = 0;
 		} else if (speed * throttle < -0.01f) {
@@ -193,9 +193,9 @@ public class GenericCar : MonoBehaviour {
 		if (!canDrive || enginePower == 0) {
 			return;
 		}
-		float before = transform.InverseTransformDirection(rigidbody.velocity).z;
+		float before = forwardSpeed();
 		rigidbody.AddForce(transform.forward * enginePower * rigidbody.mass);
-		float speed = transform.InverseTransformDirection(rigidbody.velocity).z;
+		float speed = forwardSpeed();
 		// Braking stops at rest; going on backwards needs the next step of reverse throttle.
 		if (before * speed < 0) {
 			speed = 0;
@@ -214,10 +214,15 @@ public class GenericCar : MonoBehaviour {
 			rigidbody.angularVelocity = Vector3.zero;
 			return;
 		}
-		float speed = transform.InverseTransformDirection(rigidbody.velocity).z;
+		float speed = forwardSpeed();
 		float speedFactor = Mathf.Clamp(speed / fullTurnSpeed, -1f, 1f);
 		float degreesPerSecond = steer * maximumTurn * 4f * speedFactor;
 		rigidbody.angularVelocity = Vector3.up * (degreesPerSecond * Mathf.Deg2Rad);
+	}
+	
+	private float forwardSpeed()
+	{
+		return transform.InverseTransformDirection(rigidbody.velocity).z;
 	}
 	
 	private void setForwardSpeed(float speed)

@@ -119,9 +119,7 @@ namespace UnityEngine
 				bool miss = false;
 				for (int axis = 0; axis < 3 && !miss; axis++)
 				{
-					float o = axis == 0 ? ray.origin.x : axis == 1 ? ray.origin.y : ray.origin.z;
-					float d = axis == 0 ? ray.direction.x : axis == 1 ? ray.direction.y : ray.direction.z;
-					float a = axis == 0 ? lo.x : axis == 1 ? lo.y : lo.z, b = axis == 0 ? hi.x : axis == 1 ? hi.y : hi.z;
+					float o = ray.origin[axis], d = ray.direction[axis], a = lo[axis], b = hi[axis];
 					if (Mathf.Abs(d) < 1e-8f) { miss = o < a || o > b; continue; }
 					float t1 = (a - o) / d, t2 = (b - o) / d;
 					if (t1 > t2) (t1, t2) = (t2, t1);
