@@ -158,7 +158,7 @@ public class OpponentsRaceEngine : RaldaraRaceEngine {
 		AICar opponentCar = opponent.GetComponent<AICar>();
 		opponentCar.addPassedCheckpoint(checkpoint);
 			
-		if(this.currentRaceState != RaceStateEnum.finished)
+		if(this.currentRaceState != RaceStateEnum.finished && ! showPrize)
 		{
 			playerPosition ++;
 			if(raceMode == RaceMode.HEAD_TO_HEAD)

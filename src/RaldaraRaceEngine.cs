@@ -34,7 +34,7 @@ public class RaldaraRaceEngine : MonoBehaviour {
 
 	private GameObject prizeObject = null;
 	private Vector3 prizeDestPos = Vector3.zero;
-	private bool showPrize = false;
+	protected bool showPrize = false;
 	private float prizeFactor = 0.25f;
 	private float prizeDistance = 	1.0f;
 

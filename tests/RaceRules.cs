@@ -96,6 +96,21 @@ public class RaceRules
 	}
 
 	[Fact]
+	public void HeadToHeadWinStandsWhenTheOpponentFinishesWhileTheCupDrops()
+	{
+		Play play = new Play(2, save: () => { Save.Write(0, "1/-1/-1/-1", "", 1); PlayerPrefs.SetInt("TRACK_PRIZE0", 1); }).Start();
+		play.OpenRace("HEAD TO HEAD").StartRace();
+		GameObject opponent = GameObject.FindWithTag("Opponent");
+		Assert.Equal(3, opponent.GetComponent<CarItem>().id);
+		play.DriveToEnd();
+		play.Wait(1);
+		Assert.True(opponent.GetComponent<AICar>().passedCheckpoint(Play.Race.finish));
+		Assert.True(Play.Shows("You'll get a new car!"));
+		Assert.False(Play.Shows("YOU LOST YOUR CAR!"));
+		Assert.Equal("1/-1/-1/-1;3/-1/-1/-1", PlayerPrefs.GetString("OWNED_CARS"));
+	}
+
+	[Fact]
 	public void HeadToHeadWinOfAnOwnedModelPaysItsPrice()
 	{
 		Play play = new Play(save: () => { Save.Write(0, "1/-1/-1/-1;2/-1/-1/-1;3/-1/-1/-1", "", 3); PlayerPrefs.SetInt("TRACK_PRIZE0", 1); }).Start();
