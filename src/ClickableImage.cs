@@ -66,7 +66,7 @@ public class ClickableImage  {
 	public bool checkClicked(float cx, float cy)
 	{
 		// check if clicked
-		if(enabled &&cx >= posxint && cx <= posxint+destW && cy>=posyint && cy <= posyint + destH ) {
+		if(enabled &&cx >= offsetx+posxint && cx <= offsetx+posxint+destW && cy>=posyint && cy <= posyint + destH ) {
 			handler();
 			return true;
 		}

@@ -16,14 +16,16 @@ public class DestinationColliderScript : Collectable {
 	public float deliveringPrize = 100f;
 	public float deliveringPenlaty=20f;
 	/// <summary>
-	/// Seconds left; counted down in place, so the value is not restored for later trips.
+	/// Seconds left; counted down in place during a trip and restored when the trip ends.
 	/// </summary>
 	public float deliveringTime=20f;
+	private float fullDeliveringTime;
 	
 	private float maxStayVelocity = 3.0f;
 	
 	private void Start() {
 		active = false;
+		fullDeliveringTime = deliveringTime;
 		mision2Engine = GameObject.Find("__RaceEngine").GetComponent<RaldaraMision2Engine>();	
 		updateRendererState();
 	}
@@ -55,6 +57,8 @@ public class DestinationColliderScript : Collectable {
 				deliveringTime = 0;
 				mision2Engine.onDeliveringFailed(deliveringPenlaty);
 				active = false;
+				updateRendererState();
+				deliveringTime = fullDeliveringTime;
 				// Timeout removes the passenger object, the same as a delivery.
 				Destroy(currentDeliveringItem);
 			}
@@ -78,6 +82,8 @@ public class DestinationColliderScript : Collectable {
 			if (collidingCollider.transform.parent.rigidbody.velocity.magnitude<maxStayVelocity){
 				mision2Engine.objectDelivered(currentDeliveringItem, deliveringPrize);
 				active = false;
+				updateRendererState();
+				deliveringTime = fullDeliveringTime;
 				needGoOut = true;
 				Destroy(currentDeliveringItem);
 			}
@@ -85,8 +91,8 @@ public class DestinationColliderScript : Collectable {
 	}
 	
 	private void OnTriggerExit(Collider collidingCollider){
-		// active is false after a delivery, so needGoOut is not cleared here.
-		if (needGoOut && active && collidingCollider.transform.parent!=null && collidingCollider.transform.parent.tag=="Player"){
+		// Leaving after a delivery, when the destination is no longer active, clears needGoOut.
+		if (needGoOut && collidingCollider.transform.parent!=null && collidingCollider.transform.parent.tag=="Player"){
 			needGoOut = false;
 		}
 	}

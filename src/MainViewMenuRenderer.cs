@@ -39,7 +39,7 @@ public class MainViewMenuRenderer : GUIRendererObject
 		buttons[1] = new ClickableImage(tuningTXT, widthMod, wloc, hloc);
 		hloc += buttowHeight;
 		buttons[2] = new ClickableImage(shopTXT, widthMod, wloc, hloc);
-		wloc = (int)((Screen.width - widthMod*shopTXT.width)/2); 
+		wloc = (int)((Screen.width - widthMod*goTXT.width)/2); 
 		buttons[3] = new ClickableImage(goTXT, widthMod, wloc, hloc);
 		wloc = (int)(Screen.width - widthMod*optionsTXT.width); 
 		buttons[4] = new ClickableImage(optionsTXT, widthMod, wloc, hloc);

@@ -114,7 +114,7 @@ public class OpponentsRaceEngine : RaldaraRaceEngine {
 		opponentsCars = new AICar[opponentsCarSpawnPoints.Length];
 		for(int i=0; i<opponentsCarSpawnPoints.Length; i++)
 		{
-			int which = (int)(Random.value * opponentsFilterd.Count);
+			int which = (int)Mathf.Min(Random.value * opponentsFilterd.Count, opponentsFilterd.Count - 1);
 			GameObject opponentPrefab = (GameObject)opponentsFilterd[which];
 			opponentsFilterd.RemoveAt(which);
 			

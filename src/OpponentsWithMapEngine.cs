@@ -9,7 +9,10 @@ public class OpponentsWithMapEngine : OpponentsRaceEngine {
 	/// </summary>
 	public override void activateNextCheckpoint(){
 		base.activateNextCheckpoint();
-		checkpointMap.refreshPoints();
+		if(checkpointMap != null)
+		{
+			checkpointMap.refreshPoints();
+		}
 	}
 	
 	/// <summary>
@@ -25,6 +28,9 @@ public class OpponentsWithMapEngine : OpponentsRaceEngine {
 		
 		base.prepareRaceCheckpoints();
 		
-		checkpointMap.refreshPoints();
+		if(checkpointMap != null)
+		{
+			checkpointMap.refreshPoints();
+		}
 	}	
 }

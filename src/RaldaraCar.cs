@@ -224,6 +224,7 @@ public class RaldaraCar : GenericCar {
 				// get joystick steering
 				throttle = moveJoystick.position.y;
 				steer = moveJoystick.position.x;
+				shooting = shootJoystick.position != Vector2.zero;
 			} else {
 				throttle = steeringWheel.getPedalsThrottle();
 				steer = steeringWheel.getWheelAngle();

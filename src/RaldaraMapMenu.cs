@@ -92,9 +92,8 @@ public class RaldaraMapMenu : MonoBehaviour
 		if (!moveCamera()){	
 		if (Input.GetMouseButtonDown(0)){
 			
-			// Clicks in the bottom 55 pixels are skipped so bottom-bar presses do not pick map
-			// objects.
-			if (Input.mousePosition.y>55){
+			// Clicks on the bottom bar are skipped so bottom-bar presses do not pick map objects.
+			if (Input.mousePosition.y>bottomBarHeight){
 				Ray r = Camera.main.ScreenPointToRay(Input.mousePosition);
 				RaycastHit hit;
 				

@@ -38,8 +38,8 @@ public class RaldaraMision1Engine : CollectableContainer {
 		}
 		collectablesArray = new GameObject[few];
 		for(int i=0; i < collectablesArray.Length; i++){
-			// Random.value can reach 1.0, which would give an index equal to Count.
-			int rr = (int)(UnityEngine.Random.value*allCollectables.Count);
+			// Random.value can reach 1.0, so the index is held below Count.
+			int rr = (int)Mathf.Min(UnityEngine.Random.value*allCollectables.Count, allCollectables.Count-1);
 			collectablesArray[i] = (GameObject)allCollectables[rr];
 			allCollectables.Remove(allCollectables[rr]);
 		}

@@ -258,8 +258,7 @@ public class ShopRenderer : GUIRendererObject, PagingListener {
 				categoryToolbarInt, ShopItem.stuffCategoriesNames);
 
 		// Only the change of tab resets paging, since the toolbar runs again on every GUI pass.
-		// The shown pair is not reloaded here, which leaves the previous category's items on
-		// screen until paging moves.
+		// setPagesNumber turns to page 0, whose listener call loads the new category's first pair.
 		if (lastCategoryToolbarInt != categoryToolbarInt) {
 			lastCategoryToolbarInt = categoryToolbarInt;
 			currentStuff = (ShopStuffCategory)categoryToolbarInt;

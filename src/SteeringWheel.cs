@@ -212,7 +212,7 @@ public class SteeringWheel : MonoBehaviour
     {
         Vector3 v = Input.acceleration;
         //it returns positive value when rotating left
-        steerValNormalized = Mathf.Lerp(steerValNormalized, -v.y*accelFactor, accelTime);
+        steerValNormalized = Mathf.Lerp(steerValNormalized, -v.y*accelFactor, accelTime*Time.deltaTime);
         if (steerValNormalized > 1)
         {
             steerValNormalized = 1;

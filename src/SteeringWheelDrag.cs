@@ -122,7 +122,7 @@ public class SteeringWheelDrag : SteeringWheel
                         }
                     }
                     // A moving finger that enters the zone with no drag active starts a new drag.
-                    if (isOnTheSteeringWheel(posInverted))
+                    if (steeringWheelFingerId == -1 && isOnTheSteeringWheel(posInverted))
                     {
                         handleSteeringWheelDragStart(posInverted, Input.GetTouch(i).fingerId);
                         break;
@@ -159,6 +159,11 @@ public class SteeringWheelDrag : SteeringWheel
                 posInverted = Input.mousePosition;
                 if (isOnTheSteeringWheel(posInverted))
                 {
+                    // Moving onto the wheel with the button held starts a drag, as a finger does.
+                    if (steeringWheelFingerId == -1)
+                    {
+                        handleSteeringWheelDragStart(posInverted,1);
+                    }
                     handleTouchMoved(posInverted);
                 }
                 else

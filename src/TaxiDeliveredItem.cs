@@ -19,8 +19,8 @@ public class TaxiDeliveredItem : Collectable {
 
 	public GameObject getRandomDestination() {
 		
-		// Random.value can be 1.0, giving an index past the end; the array must be non-empty.
-		int obgjN = (int)(UnityEngine.Random.value*possibleDeliveringPlaces.Length);
+		// Random.value can be 1.0, so the index is held to the last place; the array must be non-empty.
+		int obgjN = (int)Mathf.Min(UnityEngine.Random.value*possibleDeliveringPlaces.Length, possibleDeliveringPlaces.Length-1);
 		return possibleDeliveringPlaces[obgjN];
 	}
 	

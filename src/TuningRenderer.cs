@@ -208,7 +208,7 @@ public class TuningRenderer : GUIRendererObject {
 			} else {
 				float py = topIntMargin + labelHeight + defMargin;
 				renderItemsList( 
-					currentX + defMargin, py, 
+					defMargin, py, 
 					Screen.width - 2 * defMargin, 
 					Screen.height - 2 * defMargin - py - buttonHeight, 
 					selectedArrayList, selectedCategory, selectedSubcategory);

@@ -195,5 +195,10 @@ public class CarRules
 		play.Wait(0.5f);
 		Assert.Equal(10, target.velocity.z, 2);
 		Assert.Empty(Host.Errors);
+
+		Play.Racing(cars: "1/-1/-1/12", parts: "12", control: 3);
+		target = Target(15);
+		new Session(System.IO.TextWriter.Null).Hold(new Vector2(700, 330), 0.5f);
+		Assert.Equal(10, target.velocity.z, 2);
 	}
 }

@@ -133,6 +133,35 @@ public class GameRules
 		Assert.Equal("5", Host.DrawList.First(e => e.Kind == "Slider").Text);
 	}
 
+	[Fact]
+	public void AMainMenuButtonAnswersATapWhereItIsDrawnWhileTheMenuSlidesIn()
+	{
+		new Play(save: () => Save.Write(0, "1/-1/-1/-1", "", 1));
+		Host.Tap(Session.Find("OK let's start the game!").Value);
+		DrawEntry go = null;
+		for (int i = 0; i < 60 && (go == null || go.Rect.x >= 240 || go.Rect.x <= 0); i++)
+		{
+			Host.RunFrames(1);
+			go = Host.DrawList.FirstOrDefault(e => e.Text == "GO");
+		}
+		Host.Tap(go.Rect.center);
+		Host.RunSeconds(1);
+		Assert.NotNull(GameObject.Find("MapCamera"));
+	}
+
+	[Fact]
+	public void APressOnTheMapsBottomBarPansWithoutOpeningALocationBehindIt()
+	{
+		Play play = new Play(save: () => Save.Write(0, "1/-1/-1/-1", "", 1)).Start();
+		play.Click("GO");
+		GameObject.Find("TIME RACE").transform.position = new Vector3(31, 0, -14.5f);
+		float x = GameObject.Find("MapCamera").transform.position.x;
+		Rect right = Play.Control("RIGHT").Rect;
+		new Session(System.IO.TextWriter.Null).Hold(new Vector2(right.center.x, right.y + 4), 0.5f);
+		Assert.False(Play.Shows("START THIS RACE!"));
+		Assert.True(GameObject.Find("MapCamera").transform.position.x > x);
+	}
+
 	/// <summary>White pixels on the race's dot map: four for each dot.</summary>
 	static int WhitePixels()
 	{

@@ -123,17 +123,32 @@ public class RaceRules
 	}
 
 	[Fact]
+	public void AnOpponentsRaceRunsWhenNoCheckpointMapIsSet()
+	{
+		Play play = new Play(save: () => Save.Write(0, "1/-1/-1/-1", "", 1)).Start().OpenRace("OPPONENTS RACE");
+		Play.Race.GetComponent<OpponentsWithMapEngine>().checkpointMap = null;
+		play.StartRace();
+		play.DriveToEnd();
+		Assert.True(Play.Race.isRaceFinished());
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
 	public void TaxiTimeOutCostsThePenaltyAndTheLastPersonEndsTheRace()
 	{
 		Play play = Play.Racing("TAXI");
+		Transform place2 = GameObject.Find("Place2").transform;
+		GameObject.Find("Person1").GetComponent<TaxiDeliveredItem>().possibleDeliveringPlaces = new[] { place2.gameObject };
 		play.DriveTo(60);
 		play.Click("GO!");
 		play.Wait(21);
 		Assert.True(Play.Shows("YOU WILL PAY 40 DOLLARS FOR THAT!"));
+		Assert.False(place2.Find("tablica1").renderer.enabled);
 		Assert.Equal(-40, Play.Manager.getCurrentMoney());
 		Assert.Null(GameObject.Find("Person1"));
 		play.Click("TRY NEXT JOB");
 		play.DriveTo(200);
+		Assert.True(Play.Shows("within 20 seconds"));
 		play.Click("NOT THIS TIME");
 		Assert.Equal(1, Time.timeScale);
 		play.Click("Return to road");
@@ -141,6 +156,7 @@ public class RaceRules
 		play.Click("GO!");
 		play.DriveTo(280);
 		Assert.True(Play.Shows("There are no more people in this area"));
+		Assert.False(place2.Find("redArrowPointer").renderer.enabled);
 		Assert.Equal(110, Play.Manager.getCurrentMoney());
 		play.Click("END RACE");
 		Assert.NotNull(GameObject.Find("MapCamera"));
