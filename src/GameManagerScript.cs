@@ -163,25 +163,25 @@ public class GameManagerScript : MonoBehaviour
 	/// </summary>
 	public bool isLocationLocked(int levelId, int requiredGold, int requiredSilver, int requiredBronze)
 	{
-		int[] array = new int[3];
+		int[] prizesLeft = new int[3];
 		for (int i = 0; i < 3; i++)
 		{
-			array[i] = prizesCounter[i];
-			Debug.Log("Prize: " + array[i]);
+			prizesLeft[i] = prizesCounter[i];
+			Debug.Log("Prize: " + prizesLeft[i]);
 		}
-		array[0] -= requiredGold;
-		if (array[0] < 0)
+		prizesLeft[0] -= requiredGold;
+		if (prizesLeft[0] < 0)
 		{
 			Debug.Log("444");
 			return false;
 		}
-		int num = requiredSilver;
+		int allRequiredSilver = requiredSilver;
 		// Spare gold counts toward the silver requirement first.
-		requiredSilver -= array[0];
+		requiredSilver -= prizesLeft[0];
 		if (requiredSilver > 0)
 		{
-			array[1] -= requiredSilver;
-			if (array[1] < 0)
+			prizesLeft[1] -= requiredSilver;
+			if (prizesLeft[1] < 0)
 			{
 				Debug.Log("555");
 				return false;
@@ -191,12 +191,12 @@ public class GameManagerScript : MonoBehaviour
 		{
 			// Silver was fully covered by gold, so only the gold left after that moves down to
 			// silver.
-			array[0] -= num;
-			array[1] += array[0];
+			prizesLeft[0] -= allRequiredSilver;
+			prizesLeft[1] += prizesLeft[0];
 		}
 		// Remaining silver, including any passed-down gold, counts toward bronze.
-		array[2] += array[1];
-		if (array[2] < requiredBronze)
+		prizesLeft[2] += prizesLeft[1];
+		if (prizesLeft[2] < requiredBronze)
 		{
 			Debug.Log("666");
 			return false;
@@ -224,9 +224,8 @@ public class GameManagerScript : MonoBehaviour
 		GameObject carPrefabById = getCarPrefabById(idCar);
 		if (carPrefabById != null)
 		{
-			GameObject gameObject = carPrefabById;
-			gameObject.GetComponent<RaldaraCar>().setPropertiesFromShopItems(this, true);
-			playerCars.Add(gameObject);
+			carPrefabById.GetComponent<RaldaraCar>().setPropertiesFromShopItems(this, true);
+			playerCars.Add(carPrefabById);
 			setCurrentCarId(idCar);
 		}
 	}
@@ -250,10 +249,10 @@ public class GameManagerScript : MonoBehaviour
 		playerCarById = (GameObject)playerCars[0];
 		if (playerCarById != null)
 		{
-			CarItem component = playerCarById.GetComponent<CarItem>();
-			if (component != null)
+			CarItem carItem = playerCarById.GetComponent<CarItem>();
+			if (carItem != null)
 			{
-				setCurrentCarId(component.destPrefabId);
+				setCurrentCarId(carItem.destPrefabId);
 				return true;
 			}
 		}
@@ -266,11 +265,10 @@ public class GameManagerScript : MonoBehaviour
 	/// </summary>
 	public float getPotentialPrize(CarItem item)
 	{
-		float num = valueBasePriceFactor * item.price;
-		float num2 = (UnityEngine.Random.value - 0.5f) * valueModif * item.price;
-		float num3 = num2 + num;
-		int num4 = (int)(num3 / 5f);
-		return (float)num4 * 5f;
+		float baseValue = valueBasePriceFactor * item.price;
+		float randomShift = (UnityEngine.Random.value - 0.5f) * valueModif * item.price;
+		int fives = (int)((randomShift + baseValue) / 5f);
+		return fives * 5f;
 	}
 
 	/// <summary>
@@ -278,16 +276,15 @@ public class GameManagerScript : MonoBehaviour
 	/// </summary>
 	public GameObject getRandomPlayerCarPrefab()
 	{
-		float num = UnityEngine.Random.value * (float)playerCars.Count;
-		return (GameObject)playerCars[(int)num];
+		return (GameObject)playerCars[(int)(UnityEngine.Random.value * playerCars.Count)];
 	}
 
 	public GameObject getPlayerPartById(int id)
 	{
 		for (int i = 0; i < playerParts.Count; i++)
 		{
-			PartItem component = ((GameObject)playerParts[i]).GetComponent<PartItem>();
-			if (component != null && id == component.id)
+			PartItem partItem = ((GameObject)playerParts[i]).GetComponent<PartItem>();
+			if (partItem != null && id == partItem.id)
 			{
 				return (GameObject)playerParts[i];
 			}
@@ -304,8 +301,8 @@ public class GameManagerScript : MonoBehaviour
 	{
 		for (int i = 0; i < playerCars.Count; i++)
 		{
-			CarItem component = ((GameObject)playerCars[i]).GetComponent<CarItem>();
-			if (component != null && id == component.id)
+			CarItem carItem = ((GameObject)playerCars[i]).GetComponent<CarItem>();
+			if (carItem != null && id == carItem.id)
 			{
 				return (GameObject)playerCars[i];
 			}
@@ -340,12 +337,11 @@ public class GameManagerScript : MonoBehaviour
 		if (partPrefabById != null)
 		{
 			Debug.Log("Adding part to the player list");
-			GameObject gameObject = partPrefabById;
 			// The same prefab is never listed twice, so reloading a part that is already owned is
 			// harmless.
-			if (!playerParts.Contains(gameObject))
+			if (!playerParts.Contains(partPrefabById))
 			{
-				playerParts.Add(gameObject);
+				playerParts.Add(partPrefabById);
 			}
 		}
 	}
@@ -355,10 +351,10 @@ public class GameManagerScript : MonoBehaviour
 		GameObject playerPartById = getPlayerPartById(itemid);
 		if (playerPartById != null)
 		{
-			PartItem component = playerPartById.GetComponent<PartItem>();
-			if (component != null)
+			PartItem partItem = playerPartById.GetComponent<PartItem>();
+			if (partItem != null)
 			{
-				component.setMountedToCar(-1);
+				partItem.setMountedToCar(-1);
 			}
 		}
 	}
@@ -374,15 +370,14 @@ public class GameManagerScript : MonoBehaviour
 			GameObject playerCarById = getPlayerCarById(carId);
 			if (playerCarById != null)
 			{
-				PartItem component = playerPartById.GetComponent<PartItem>();
-				if (component != null)
+				PartItem partItem = playerPartById.GetComponent<PartItem>();
+				if (partItem != null)
 				{
-					component.setMountedToCar(carId);
+					partItem.setMountedToCar(carId);
 					if (playerCarById.GetComponent<RaldaraCar>() != null)
 					{
 						Debug.Log("Mounting part in the car!");
-						RaldaraCar component2 = playerCarById.GetComponent<RaldaraCar>();
-						component2.setPartItem(component);
+						playerCarById.GetComponent<RaldaraCar>().setPartItem(partItem);
 					}
 				}
 			}
@@ -394,16 +389,14 @@ public class GameManagerScript : MonoBehaviour
 		GameObject playerPartById = getPlayerPartById(itemid);
 		if (playerPartById != null && car != null)
 		{
-			PartItem component = playerPartById.GetComponent<PartItem>();
-			if (component != null)
+			PartItem partItem = playerPartById.GetComponent<PartItem>();
+			if (partItem != null)
 			{
-				CarItem component2 = car.GetComponent<CarItem>();
-				component.setMountedToCar(component2.id);
+				partItem.setMountedToCar(car.GetComponent<CarItem>().id);
 				if (car.GetComponent<RaldaraCar>() != null)
 				{
 					Debug.Log("Mounting part in the car!");
-					RaldaraCar component3 = car.GetComponent<RaldaraCar>();
-					component3.setPartItem(component);
+					car.GetComponent<RaldaraCar>().setPartItem(partItem);
 				}
 			}
 		}
@@ -420,7 +413,7 @@ public class GameManagerScript : MonoBehaviour
 	private void Awake()
 	{
 		Debug.Log("Awake called!");
-		UnityEngine.Object.DontDestroyOnLoad(base.transform.gameObject);
+		DontDestroyOnLoad(transform.gameObject);
 		clearPrefabsData();
 		currentMoney = startMoney;
 		playerCars = new ArrayList();
@@ -431,10 +424,10 @@ public class GameManagerScript : MonoBehaviour
 		for (int i = 0; i < 4; i++)
 		{
 			sensitivities[i] = 0.5f;
-			float num = loadControlSensitivity(i);
-			if (num != 0f)
+			float storedSensitivity = loadControlSensitivity(i);
+			if (storedSensitivity != 0f)
 			{
-				sensitivities[i] = num;
+				sensitivities[i] = storedSensitivity;
 			}
 		}
 		openFeint = new OpenFeintFacadeAndroid();
@@ -468,9 +461,7 @@ public class GameManagerScript : MonoBehaviour
 	{
 		for (int i = 0; i < partsPrefabs.Length; i++)
 		{
-			GameObject gameObject = partsPrefabs[i];
-			PartItem component = gameObject.GetComponent<PartItem>();
-			component.setMountedToCar(-1);
+			partsPrefabs[i].GetComponent<PartItem>().setMountedToCar(-1);
 		}
 	}
 
@@ -478,29 +469,27 @@ public class GameManagerScript : MonoBehaviour
 	{
 		for (int i = 0; i < carsPrefabs.Length; i++)
 		{
-			GameObject gameObject = carsPrefabs[i];
-			RaldaraCar component = gameObject.GetComponent<RaldaraCar>();
-			component.clearItems();
+			carsPrefabs[i].GetComponent<RaldaraCar>().clearItems();
 		}
 	}
 
 	public void setPlayingSound(bool flag)
 	{
 		// Stored as 1 for off and 2 for on. A missing key reads 0 and counts as on.
-		PlayerPrefs.SetInt(SOUND_KEY, (!flag) ? 1 : 2);
+		PlayerPrefs.SetInt(SOUND_KEY, flag ? 2 : 1);
 	}
 
 	public bool shouldMusicPlay()
 	{
-		int @int = PlayerPrefs.GetInt(MUSIC_KEY);
+		int music = PlayerPrefs.GetInt(MUSIC_KEY);
 		// 0 (key never written) counts as on, the same as 2.
-		return @int == 2 || @int == 0;
+		return music == 2 || music == 0;
 	}
 
 	public bool shouldMusicSound()
 	{
-		int @int = PlayerPrefs.GetInt(SOUND_KEY);
-		return @int == 2 || @int == 0;
+		int sound = PlayerPrefs.GetInt(SOUND_KEY);
+		return sound == 2 || sound == 0;
 	}
 
 	/// <summary>
@@ -516,14 +505,14 @@ public class GameManagerScript : MonoBehaviour
 			AudioClip randomClipForLevel = getRandomClipForLevel();
 			if (randomClipForLevel == null)
 			{
-				base.audio.Stop();
+				audio.Stop();
 				currentlyPlayedClip = null;
 			}
 			if (randomClipForLevel != currentlyPlayedClip)
 			{
-				base.audio.Stop();
-				base.audio.clip = randomClipForLevel;
-				base.audio.Play();
+				audio.Stop();
+				audio.clip = randomClipForLevel;
+				audio.Play();
 				currentlyPlayedClip = randomClipForLevel;
 			}
 		}
@@ -531,11 +520,11 @@ public class GameManagerScript : MonoBehaviour
 
 	public void playMenuMusic()
 	{
-		if (!(menuMusic == null) && menuMusic != currentlyPlayedClip)
+		if (menuMusic != null && menuMusic != currentlyPlayedClip)
 		{
-			base.audio.Stop();
-			base.audio.clip = menuMusic;
-			base.audio.Play();
+			audio.Stop();
+			audio.clip = menuMusic;
+			audio.Play();
 			currentlyPlayedClip = menuMusic;
 		}
 	}
@@ -556,8 +545,7 @@ public class GameManagerScript : MonoBehaviour
 	{
 		// Range with int arguments excludes the maximum, so the index is valid, but levelMusics
 		// must not be empty.
-		int num = UnityEngine.Random.Range(0, levelMusics.Length);
-		return levelMusics[num].clip;
+		return levelMusics[UnityEngine.Random.Range(0, levelMusics.Length)].clip;
 	}
 
 	public GameObject getCarPrefabById(int id)
@@ -566,8 +554,8 @@ public class GameManagerScript : MonoBehaviour
 		{
 			for (int i = 0; i < carsPrefabs.Length; i++)
 			{
-				CarItem component = carsPrefabs[i].GetComponent<CarItem>();
-				if (component != null && component.id == id)
+				CarItem carItem = carsPrefabs[i].GetComponent<CarItem>();
+				if (carItem != null && carItem.id == id)
 				{
 					return carsPrefabs[i];
 				}
@@ -582,8 +570,8 @@ public class GameManagerScript : MonoBehaviour
 		{
 			for (int i = 0; i < partsPrefabs.Length; i++)
 			{
-				PartItem component = partsPrefabs[i].GetComponent<PartItem>();
-				if (component != null && component.id == id)
+				PartItem partItem = partsPrefabs[i].GetComponent<PartItem>();
+				if (partItem != null && partItem.id == id)
 				{
 					return partsPrefabs[i];
 				}
@@ -695,8 +683,8 @@ public class GameManagerScript : MonoBehaviour
 	/// </summary>
 	public void storeRacePrize(int trackId, int priceType)
 	{
-		int num = loadRacePrize(trackId);
-		if (priceType < num || num == 0)
+		int storedPrize = loadRacePrize(trackId);
+		if (priceType < storedPrize || storedPrize == 0)
 		{
 			PlayerPrefs.SetInt(TRACK_PRIZE_PREFIX + trackId, priceType);
 		}
@@ -705,18 +693,18 @@ public class GameManagerScript : MonoBehaviour
 
 	public int[] calculateCurrentPrizes()
 	{
-		int[] array = new int[3];
-		// Only tracks 0..playableMissions-1 count. Stored values must be 0..3, or array[num - 1]
+		int[] prizes = new int[3];
+		// Only tracks 0..playableMissions-1 count. Stored values must be 0..3, or prizes[prize - 1]
 		// goes out of range.
 		for (int i = 0; i < playableMissions; i++)
 		{
-			int num = loadRacePrize(i);
-			if (num != 0)
+			int prize = loadRacePrize(i);
+			if (prize != 0)
 			{
-				array[num - 1]++;
+				prizes[prize - 1]++;
 			}
 		}
-		return array;
+		return prizes;
 	}
 
 	private void clearPrizes()
@@ -740,41 +728,41 @@ public class GameManagerScript : MonoBehaviour
 
 	public ArrayList getPlayerPartsBySubcategory(PartSubcategory subcategory, bool onlyUnmounted)
 	{
-		ArrayList arrayList = new ArrayList();
+		ArrayList parts = new ArrayList();
 		for (int i = 0; i < playerParts.Count; i++)
 		{
-			PartItem component = ((GameObject)playerParts[i]).GetComponent<PartItem>();
-			if (!(component != null) || component.getSubcategory() != subcategory)
+			PartItem partItem = ((GameObject)playerParts[i]).GetComponent<PartItem>();
+			if (partItem == null || partItem.getSubcategory() != subcategory)
 			{
 				continue;
 			}
 			Debug.Log("Checking part...");
-			if (onlyUnmounted && component.isMounted())
+			if (onlyUnmounted && partItem.isMounted())
 			{
 				continue;
 			}
 			Debug.Log("Adding to result");
-			arrayList.Add(component);
+			parts.Add(partItem);
 		}
-		return arrayList;
+		return parts;
 	}
 
 	public ArrayList getPlayerItemsByCategory(ShopStuffCategory category, bool onlyUnmounted)
 	{
-		ArrayList arrayList = new ArrayList();
+		ArrayList parts = new ArrayList();
 		for (int i = 0; i < playerParts.Count; i++)
 		{
-			PartItem component = ((GameObject)playerParts[i]).GetComponent<PartItem>();
-			if (!(component != null) || component.getCategory() != category)
+			PartItem partItem = ((GameObject)playerParts[i]).GetComponent<PartItem>();
+			if (partItem == null || partItem.getCategory() != category)
 			{
 				continue;
 			}
-			if (!onlyUnmounted || !component.isMounted())
+			if (!onlyUnmounted || !partItem.isMounted())
 			{
-				arrayList.Add(component);
+				parts.Add(partItem);
 			}
 		}
-		return arrayList;
+		return parts;
 	}
 
 	/// <summary>
@@ -783,44 +771,44 @@ public class GameManagerScript : MonoBehaviour
 	/// </summary>
 	private void persistPlayerCars()
 	{
-		string text = string.Empty;
+		string cars = string.Empty;
 		for (int i = 0; i < playerCars.Count; i++)
 		{
-			int num = -1;
-			int num2 = -1;
-			int num3 = -1;
-			int num4 = -1;
-			RaldaraCar component = ((GameObject)playerCars[i]).GetComponent<RaldaraCar>();
-			CarItem component2 = ((GameObject)playerCars[i]).GetComponent<CarItem>();
-			if (component != null)
+			int carId = -1;
+			int engineId = -1;
+			int wheelId = -1;
+			int weaponId = -1;
+			RaldaraCar raldaraCar = ((GameObject)playerCars[i]).GetComponent<RaldaraCar>();
+			CarItem carItem = ((GameObject)playerCars[i]).GetComponent<CarItem>();
+			if (raldaraCar != null)
 			{
-				if (component2 != null)
+				if (carItem != null)
 				{
-					num = component2.id;
+					carId = carItem.id;
 				}
-				if (component.getEngineItem() != null)
+				if (raldaraCar.getEngineItem() != null)
 				{
-					num2 = component.getEngineItem().id;
+					engineId = raldaraCar.getEngineItem().id;
 				}
-				if (component.getWheelItem() != null)
+				if (raldaraCar.getWheelItem() != null)
 				{
-					num3 = component.getWheelItem().id;
+					wheelId = raldaraCar.getWheelItem().id;
 				}
-				if (component.getWeaponItem() != null)
+				if (raldaraCar.getWeaponItem() != null)
 				{
-					num4 = component.getWeaponItem().id;
+					weaponId = raldaraCar.getWeaponItem().id;
 				}
-				text = text + string.Empty + num + "/" + num2 + "/" + num3 + "/" + num4;
+				cars = cars + carId + "/" + engineId + "/" + wheelId + "/" + weaponId;
 				// The separator is skipped only after the last index. A car without RaldaraCar can
 				// leave a stray ';', which loadPlayerCars skips because the piece does not split
 				// into four fields.
 				if (i != playerCars.Count - 1)
 				{
-					text += ";";
+					cars += ";";
 				}
 			}
 		}
-		PlayerPrefs.SetString(OWNED_CARS_KEY, text);
+		PlayerPrefs.SetString(OWNED_CARS_KEY, cars);
 	}
 
 	/// <summary>
@@ -829,20 +817,20 @@ public class GameManagerScript : MonoBehaviour
 	/// </summary>
 	private void persistPlayerParts()
 	{
-		string text = string.Empty;
+		string parts = string.Empty;
 		for (int i = 0; i < playerParts.Count; i++)
 		{
-			PartItem component = ((GameObject)playerParts[i]).GetComponent<PartItem>();
-			if (component != null)
+			PartItem partItem = ((GameObject)playerParts[i]).GetComponent<PartItem>();
+			if (partItem != null)
 			{
-				text = text + string.Empty + component.id;
+				parts = parts + partItem.id;
 				if (i != playerParts.Count - 1)
 				{
-					text += ";";
+					parts += ";";
 				}
 			}
 		}
-		PlayerPrefs.SetString(OWNED_PARTS_KEY, text);
+		PlayerPrefs.SetString(OWNED_PARTS_KEY, parts);
 	}
 
 	public void persistCurrentControlSensitivity()
@@ -921,22 +909,22 @@ public class GameManagerScript : MonoBehaviour
 	private void loadPlayerParts()
 	{
 		playerParts.Clear();
-		string @string = PlayerPrefs.GetString(OWNED_PARTS_KEY);
-		if (@string != null)
+		string savedParts = PlayerPrefs.GetString(OWNED_PARTS_KEY);
+		if (savedParts != null)
 		{
-			string[] array = @string.Split(';');
-			for (int i = 0; i < array.Length; i++)
+			string[] partIds = savedParts.Split(';');
+			for (int i = 0; i < partIds.Length; i++)
 			{
-				if (array[i].Length <= 0)
+				if (partIds[i].Length <= 0)
 				{
 					continue;
 				}
 				// int.Parse throws on a non-numeric entry. Empty pieces from a trailing or doubled
 				// ';' are skipped above.
-				int num = int.Parse(array[i]);
-				if (num != -1)
+				int partId = int.Parse(partIds[i]);
+				if (partId != -1)
 				{
-					addPartById(num);
+					addPartById(partId);
 				}
 			}
 		}
@@ -945,47 +933,46 @@ public class GameManagerScript : MonoBehaviour
 	private void loadPlayerCars()
 	{
 		playerCars.Clear();
-		string @string = PlayerPrefs.GetString(OWNED_CARS_KEY);
-		if (@string != null)
+		string savedCars = PlayerPrefs.GetString(OWNED_CARS_KEY);
+		if (savedCars != null)
 		{
-			string[] array = @string.Split(';');
-			for (int i = 0; i < array.Length; i++)
+			string[] cars = savedCars.Split(';');
+			for (int i = 0; i < cars.Length; i++)
 			{
-				Debug.Log("Loaded cars string: " + array[i]);
-				string[] array2 = array[i].Split('/');
-				if (array2.Length != 4)
+				Debug.Log("Loaded cars string: " + cars[i]);
+				string[] ids = cars[i].Split('/');
+				if (ids.Length != 4)
 				{
 					continue;
 				}
-				int num = int.Parse(array2[0]);
-				int num2 = int.Parse(array2[1]);
-				int num3 = int.Parse(array2[2]);
-				int num4 = int.Parse(array2[3]);
-				if (num != -1)
+				int carId = int.Parse(ids[0]);
+				int engineId = int.Parse(ids[1]);
+				int wheelId = int.Parse(ids[2]);
+				int weaponId = int.Parse(ids[3]);
+				if (carId != -1)
 				{
-					Debug.Log("Adding car of id: " + num);
-					GameObject carPrefabById = getCarPrefabById(num);
+					Debug.Log("Adding car of id: " + carId);
+					GameObject carPrefabById = getCarPrefabById(carId);
 					if (carPrefabById != null)
 					{
-						GameObject gameObject = carPrefabById;
-						if (num2 != -1)
+						if (engineId != -1)
 						{
-							addPartById(num2);
-							mountPartToCar(num2, gameObject);
+							addPartById(engineId);
+							mountPartToCar(engineId, carPrefabById);
 						}
-						if (num3 != -1)
+						if (wheelId != -1)
 						{
-							addPartById(num3);
-							mountPartToCar(num3, gameObject);
+							addPartById(wheelId);
+							mountPartToCar(wheelId, carPrefabById);
 						}
-						if (num4 != -1)
+						if (weaponId != -1)
 						{
-							addPartById(num4);
-							mountPartToCar(num4, gameObject);
+							addPartById(weaponId);
+							mountPartToCar(weaponId, carPrefabById);
 						}
 						Debug.Log("Adding new car to list");
-						gameObject.GetComponent<RaldaraCar>().setPropertiesFromShopItems(this, true);
-						playerCars.Add(gameObject);
+						carPrefabById.GetComponent<RaldaraCar>().setPropertiesFromShopItems(this, true);
+						playerCars.Add(carPrefabById);
 					}
 				}
 			}
