@@ -44,7 +44,7 @@ public class AICar : GenericCar {
 				if( _wps.alternativeWaypoints!= null && _wps.alternativeWaypoints.Length > 0) {
 					// Picks one alternative uniformly; the modulo guards the case Random.value
 					// returns exactly 1, which would otherwise index one past the end.
-					int selected = (int)((((Random.value*_wps.alternativeWaypoints.Length)))) % _wps.alternativeWaypoints.Length;
+					int selected = (int)(Random.value*_wps.alternativeWaypoints.Length) % _wps.alternativeWaypoints.Length;
 					GameObject selectedWaypoint = _wps.alternativeWaypoints[selected];
 					Waypoint wa = selectedWaypoint.GetComponent<Waypoint>();
 					float radius = wa!=null? wa.radius : 1.0f;

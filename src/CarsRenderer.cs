@@ -376,7 +376,7 @@ public class CarsRenderer : GUIRendererObject, PagingListener
 		
 		// The car already in use gets a disabled SELECT button; GUI.enabled is restored right
 		// after so later controls stay clickable.
-		GUI.enabled = (gameManager.getCurrentCarId() != item.destPrefabId) ? true : false;
+		GUI.enabled = gameManager.getCurrentCarId() != item.destPrefabId;
 		if(GUI.Button(new Rect(currentX + currPosX, yloc + defMargin, buttonWidth, nameH), "SELECT CAR")){
 			gameManager.setCurrentCarId(item.destPrefabId);
 			gameManager.persistCurrentCarId();
@@ -390,11 +390,9 @@ public class CarsRenderer : GUIRendererObject, PagingListener
 		this.currentCar = car;
 		this.currentState = ShopState.SHOW_DETAILS;
 		
-		GameObject goToInit = null; 
-		
 		// The details view instantiates a fresh copy of the player's car at the camera target,
 		// replacing the previous preview object.
-		goToInit =  gameManager.getPlayerCarById(item.destPrefabId);
+		GameObject goToInit = gameManager.getPlayerCarById(item.destPrefabId);
 		if(goToInit != null){
 			menuScript.destroyTablicaObject();
 			menuScript.tablicaObject = (GameObject)GameObject.Instantiate(goToInit, menuScript.cameraTargetPosition.position, menuScript.cameraTargetPosition.rotation);

@@ -31,8 +31,6 @@ public class DeliverableItemColliderScript : Collectable {
 				Transform beginTransform = deliverTo.transform.Find("Collider");
 				DestinationColliderScript cst = beginTransform.GetComponent<DestinationColliderScript>();
 				
-				bool ff = tdo.isPersonWoman();
-				
 				mision2Engine.setPersonAndDestinationForInfoShow(tdo, cst);
 				needGoOut = true;
 			}

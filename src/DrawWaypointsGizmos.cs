@@ -17,8 +17,8 @@ public class DrawWaypointsGizmos : MonoBehaviour {
 				foreach(GameObject gObj in wp.alternativeWaypoints) {
 					Waypoint waypoint = gObj.GetComponent<Waypoint>();
 					// Spheres for objects without a Waypoint component are drawn with radius 1.
-					float gg = (waypoint != null?waypoint.radius:1);
-					Gizmos.DrawSphere(gObj.transform.position, gg);
+					float radius = (waypoint != null?waypoint.radius:1);
+					Gizmos.DrawSphere(gObj.transform.position, radius);
 				}
 			}
 		}

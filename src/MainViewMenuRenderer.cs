@@ -27,17 +27,17 @@ public class MainViewMenuRenderer : GUIRendererObject
 		// same factor.
 		float widthMod = Screen.height/4f/goTXT.height;
 		buttonWidth = (int)(widthMod*carsTXT.width);
-		int buttowHeight = (int)(widthMod*goTXT.height);
+		int buttonHeight = (int)(widthMod*goTXT.height);
 		
 		// The first three buttons stack down the left edge from three button heights above the
 		// bottom; go and options share the bottom row, the last button sits top-right.
-		int hloc = Screen.height - 3*buttowHeight;
+		int hloc = Screen.height - 3*buttonHeight;
 		int wloc = 0;
 		
 		buttons[0] = new ClickableImage(carsTXT, widthMod, wloc, hloc);
-		hloc += buttowHeight;
+		hloc += buttonHeight;
 		buttons[1] = new ClickableImage(tuningTXT, widthMod, wloc, hloc);
-		hloc += buttowHeight;
+		hloc += buttonHeight;
 		buttons[2] = new ClickableImage(shopTXT, widthMod, wloc, hloc);
 		wloc = (int)((Screen.width - widthMod*goTXT.width)/2); 
 		buttons[3] = new ClickableImage(goTXT, widthMod, wloc, hloc);

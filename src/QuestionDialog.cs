@@ -43,7 +43,7 @@ public class QuestionDialog : IntroInfo {
 		} 
 	
 		// NO button
-		if(GUI.Button (new Rect (startX+buttonWidth+2*defMargin, buttonLocY, (widthPerc*Screen.width - 3* defMargin)/2, buttonHeight), noStr)) {
+		if(GUI.Button (new Rect (startX+buttonWidth+2*defMargin, buttonLocY, buttonWidth, buttonHeight), noStr)) {
 			onNo();
 		} 
 	}

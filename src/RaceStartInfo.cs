@@ -42,15 +42,15 @@ public class RaceStartInfo : IntroInfo {
 		GUI.Label(new Rect(horShift,topMargin*Screen.height,widthPerc*Screen.width,labelHeight),message);
 		
 		// buttons
-		float butLocX = ((widthPerc*Screen.width-3*defMargin)/2);
+		float buttonWidth = (widthPerc*Screen.width-3*defMargin)/2;
 		// Start is disabled while no car is selected (id -1); GUI.enabled is reset afterwards so
 		// the other buttons stay clickable.
 		GUI.enabled = gameManager.getCurrentCarId()!=-1;
-		if (GUI.Button(new Rect(horShift+defMargin,buttonLocY-defMargin-buttonHeight,butLocX,buttonHeight),startLabel)) {
+		if (GUI.Button(new Rect(horShift+defMargin,buttonLocY-defMargin-buttonHeight,buttonWidth,buttonHeight),startLabel)) {
 			onRaceStart();
 		}
 		GUI.enabled = true;
-		if (GUI.Button(new Rect(horShift+butLocX+2*defMargin,buttonLocY-defMargin-buttonHeight,(widthPerc*Screen.width-3*defMargin)/2,buttonHeight),endLabel)) {
+		if (GUI.Button(new Rect(horShift+buttonWidth+2*defMargin,buttonLocY-defMargin-buttonHeight,buttonWidth,buttonHeight),endLabel)) {
 			onEnd();
 		}
 		// The leaderboard button fills a full row, minus one margin on each side.

@@ -23,12 +23,12 @@ public class RaldaraCheckpoint : Collectable {
 			raceEngineScript.setCarPosAndRotInCheckPoint(collidingCollider.transform.parent.position, collidingCollider.transform.parent.rotation);
 			deactivateCheckpoint();
 			raceEngineScript.activateNextCheckpoint();
-			RaldaraCar eg = collidingCollider.transform.parent.GetComponent<RaldaraCar>();
+			RaldaraCar playerCar = collidingCollider.transform.parent.GetComponent<RaldaraCar>();
 			// The parent object is recorded as the passed checkpoint, not this collider object.
-			eg.addPassedCheckpoint(transform.parent.gameObject);
+			playerCar.addPassedCheckpoint(transform.parent.gameObject);
 		} else if (collidingCollider.transform.parent.tag=="Opponent"){
-			AICar eaic = collidingCollider.transform.parent.GetComponent<AICar>();
-			eaic.addPassedCheckpoint(transform.parent.gameObject);
+			AICar opponentCar = collidingCollider.transform.parent.GetComponent<AICar>();
+			opponentCar.addPassedCheckpoint(transform.parent.gameObject);
 		}
 	}
 		

@@ -66,8 +66,8 @@ public class RaldaraMapMenu : MonoBehaviour
 		
 		int titleW =(int)(titleWidthPercent*Screen.width);
 		// Scale factor making the title texture exactly titleW pixels wide.
-		float percent = (((float)titleW)/titleTXT.width);
-		gameTitle = new ClickableImage(titleTXT, percent, (Screen.width-titleW)/2, 0, null, true);
+		float titleScale = ((float)titleW)/titleTXT.width;
+		gameTitle = new ClickableImage(titleTXT, titleScale, (Screen.width-titleW)/2, 0, null, true);
 		
 		// Fractions become pixels here, so Start must run only once.
 		labelLoc.x *= Screen.width;
@@ -201,8 +201,7 @@ public class RaldaraMapMenu : MonoBehaviour
 	}
 	
 	private void renderMapControls(){
-		float gtop = Screen.height - bottomBarHeight;
-		float top = gtop;  
+		float top = Screen.height - bottomBarHeight;
 		GUI.Box(new Rect(0, top, Screen.width, bottomBarHeight), string.Empty);
 		GUI.skin = buttonSkin;
 	

@@ -15,7 +15,7 @@ public class RaldaraMision1Collectable : Collectable {
 		mision1Engine = transform.parent.parent.parent.parent.GetComponent<RaldaraMision1Engine>();
 		active = true;
 		
-		startPos = new Vector3( transform.parent.parent.position.x, transform.parent.parent.position.y, transform.parent.parent.position.z );
+		startPos = transform.parent.parent.position;
 		// Target point 10 units above the start; the item hides after passing 8 units, before
 		// reaching it.
 		removeDir = new Vector3( 0,10,0 ) + startPos;

@@ -39,13 +39,12 @@ public class RaldaraMision1Engine : CollectableContainer {
 		collectablesArray = new GameObject[few];
 		for(int i=0; i < collectablesArray.Length; i++){
 			// Random.value can reach 1.0, so the index is held below Count.
-			int rr = (int)Mathf.Min(UnityEngine.Random.value*allCollectables.Count, allCollectables.Count-1);
-			collectablesArray[i] = (GameObject)allCollectables[rr];
-			allCollectables.Remove(allCollectables[rr]);
+			int index = (int)Mathf.Min(UnityEngine.Random.value*allCollectables.Count, allCollectables.Count-1);
+			collectablesArray[i] = (GameObject)allCollectables[index];
+			allCollectables.Remove(allCollectables[index]);
 		}
 		for(int i=0; i < allCollectables.Count; i++){
-			GameObject gobj = (GameObject)allCollectables[i];
-			Destroy(gobj);
+			Destroy((GameObject)allCollectables[i]);
 		}
 	}
 	

@@ -72,8 +72,7 @@ public class RaldaraMision2Engine : RaldaraMision1Engine {
 	}
 	
 	public bool anyPeopleRemained() {
-		int number = getPeopleNumber();
-		return number>0;
+		return getPeopleNumber()>0;
 	}
 	
 	public void activatePeople() {
@@ -105,7 +104,7 @@ public class RaldaraMision2Engine : RaldaraMision1Engine {
 	public void setPersonAndDestinationForInfoShow(TaxiDeliveredItem tdo, DestinationColliderScript cst) {
 		currentDeliveredItem = tdo;
 		expectedDestination = cst;
-		mission2GUI.displayRaceQuesiton(tdo.isPersonWoman(), cst.deliveringPrize, cst.deliveringTime, cst.deliveringPenlaty);
+		mission2GUI.displayRaceQuestion(tdo.isPersonWoman(), cst.deliveringPrize, cst.deliveringTime, cst.deliveringPenlaty);
 	}
 
 	public float getRemainingTime() {

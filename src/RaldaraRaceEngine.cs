@@ -427,10 +427,9 @@ public class RaldaraRaceEngine : MonoBehaviour {
 		
 		GameObject newPrizeInstance = (GameObject)Instantiate(prizePrefab, startPos, Quaternion.identity);
 				
-		// This local hides the field. The field is given the root instance further down.
-		GameObject prizeObject = newPrizeInstance.transform.Find("prize_cup").gameObject;		
+		GameObject prizeCupObject = newPrizeInstance.transform.Find("prize_cup").gameObject;		
 		
-		RaldaraMapPrizeCup cup = prizeObject.GetComponent<RaldaraMapPrizeCup>();
+		RaldaraMapPrizeCup cup = prizeCupObject.GetComponent<RaldaraMapPrizeCup>();
 		switch(prizeIndex)
 		{
 			case 0: cup.showGoldPrize(); break;
@@ -443,7 +442,7 @@ public class RaldaraRaceEngine : MonoBehaviour {
 		newPrizeInstance.transform.LookAt(cameraObject.transform.position);
 		newPrizeInstance.transform.rotation = Quaternion.Euler(0f, newPrizeInstance.transform.rotation.eulerAngles.y, newPrizeInstance.transform.rotation.eulerAngles.z); 
 	
-		this.prizeObject = newPrizeInstance;
+		prizeObject = newPrizeInstance;
 		
 		showPrize = true;
 		

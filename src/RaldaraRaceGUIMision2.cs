@@ -55,9 +55,9 @@ public class RaldaraRaceGUIMision2 : RALDARARaceGUI
 	/// The distance word comes from the prize when it is over 300, otherwise from the time when it
 	/// is over 200. The game stays paused until the player answers.
 	/// </summary>
-	public void displayRaceQuesiton(bool isPersonWoman, float deliveringPrize, float deliveringTime, float deliveringPenlaty){
+	public void displayRaceQuestion(bool isPersonWoman, float deliveringPrize, float deliveringTime, float deliveringPenalty){
 		
-		string pronoum_title = isPersonWoman ? "She " : "He ";
+		string pronounTitle = isPersonWoman ? "She " : "He ";
 		string pronoun = isPersonWoman ? "her" : "him";
 		
 		string length = string.Empty;
@@ -75,14 +75,14 @@ public class RaldaraRaceGUIMision2 : RALDARARaceGUI
 		}
 		
 		
-		string infoString = pronoum_title + "is asking you to take " + 
+		string infoString = pronounTitle + "is asking you to take " + 
 							pronoun + " to some " + 
 							length + " place within " + 
 							deliveringTime + " seconds.\n\n";
 		
-		infoString += pronoum_title + "will pay you " +
+		infoString += pronounTitle + "will pay you " +
 					deliveringPrize + " dollars\n" +
-					" but if you fail you will pay " + pronoun + " " + deliveringPenlaty
+					" but if you fail you will pay " + pronoun + " " + deliveringPenalty
 					+ ".\n\nAre you in?";
 				
 		qs = new QuestionDialog("GO!", "NOT THIS TIME", new ActionClickHandler(onYes), new ActionClickHandler(onNo), gameManager.infoBoxMultiResSkin, infoString);

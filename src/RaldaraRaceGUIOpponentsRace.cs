@@ -32,7 +32,7 @@ public class RaldaraRaceGUIOpponentsRace : RALDARARaceGUI {
 		string info = string.Empty;
 		// Head-to-head warns that the loser gives up the car. Normal races list the three place
 		// prizes instead.
-		if((int)opsRaceEngine.raceMode == (int)RaceMode.HEAD_TO_HEAD)
+		if(opsRaceEngine.raceMode == RaceMode.HEAD_TO_HEAD)
 		{		
 			info = raceTitle  + "\n\n" + 
 				   "You are going to take part in head to head race.\n" +

@@ -58,7 +58,7 @@ public class ShopRenderer : GUIRendererObject, PagingListener {
 
 		// Four buttons span the screen width with a margin before, between and after them: five
 		// gaps of defMargin in all.
-		buttonWidth = (Screen.width - (buttonsNum + 1) * defMargin) / 4;
+		buttonWidth = (Screen.width - (buttonsNum + 1) * defMargin) / buttonsNum;
 
 		// Everything below the fixed 75-pixel top margin is split into 5.5 button heights.
 		buttonHeight = (Screen.height - topIntMargin) / 5.5f;
@@ -271,7 +271,7 @@ public class ShopRenderer : GUIRendererObject, PagingListener {
 
 	private void renderBottomBox() {
 		// The box starts one button height below the top margin, under the category toolbar.
-		ttMarg = topIntMargin + 1 * buttonHeight;
+		ttMarg = topIntMargin + buttonHeight;
 		GUI.Box(new Rect(currentX + defMargin, ttMarg, Screen.width - 2 * defMargin, Screen.height - ttMarg - defMargin), string.Empty);
 
 		GUI.skin = smallerLabelsCurrentSkin;
@@ -321,7 +321,7 @@ public class ShopRenderer : GUIRendererObject, PagingListener {
 
 		// Buy is greyed out when the player can't afford the item; in sell mode the button is
 		// always enabled.
-		GUI.enabled = (gameManager.getCurrentMoney() >= item.price || currentMode == ShopMode.SELL) ? true : false;
+		GUI.enabled = gameManager.getCurrentMoney() >= item.price || currentMode == ShopMode.SELL;
 
 		if (GUI.Button(new Rect(currentX + xx, yloc + defMargin, buttonBuyWidth, nameH), currentMode == ShopMode.BUY ? "BUY" : "SELL")) {
 			if (currentMode == ShopMode.BUY)
@@ -343,8 +343,7 @@ public class ShopRenderer : GUIRendererObject, PagingListener {
 		if (shopItemsArrays[(int)cat].Count % 2 != 0)
 			pagesOfCategoriesCounter[(int)cat]--;
 
-		ArrayList arr = shopItemsArrays[(int)cat];
-		arr.Remove(item);
+		shopItemsArrays[(int)cat].Remove(item);
 	}
 
 	private void handleBuy(ShopItem item) {

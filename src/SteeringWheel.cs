@@ -61,7 +61,7 @@ public class SteeringWheel : MonoBehaviour
 
     private Rect leftArrowRect;
     private Rect rightArrowRect;
-    private Rect forwarArrowRect;
+    private Rect forwardArrowRect;
     private Rect backwardArrowRect;
     private Rect steeringWheelRect;
     private float defMargin = 0.02f;
@@ -132,7 +132,7 @@ public class SteeringWheel : MonoBehaviour
         gameManager = GameObject.Find("GameManager").GetComponent<GameManagerScript>();
         leftArrowRect = new Rect(arrowLeftLoc.x,arrowLeftLoc.y,arrowSize.x,arrowSize.y);
         rightArrowRect = new Rect(arrowRightLoc.x, arrowRightLoc.y, arrowSize.x, arrowSize.y);
-        forwarArrowRect = new Rect(pedalFLoc.x, pedalFLoc.y, pedalFSize.x, pedalFSize.y);
+        forwardArrowRect = new Rect(pedalFLoc.x, pedalFLoc.y, pedalFSize.x, pedalFSize.y);
         backwardArrowRect = new Rect(pedalBLoc.x, pedalBLoc.y, pedalBSize.x, pedalBSize.y);
 
         // Scaled by height, unlike the other margins, because it separates controls vertically.
@@ -446,7 +446,7 @@ public class SteeringWheel : MonoBehaviour
         // Pedals are drawn for every steering method. The wheel or the arrows are drawn only for
         // the method in use.
         GUI.DrawTexture(backwardArrowRect, pedalBackTxt, ScaleMode.ScaleToFit);
-        GUI.DrawTexture(forwarArrowRect, pedalFrontTxt, ScaleMode.ScaleToFit);
+        GUI.DrawTexture(forwardArrowRect, pedalFrontTxt, ScaleMode.ScaleToFit);
         if (showShotButton)
         {
             GUI.DrawTexture(shootingRect, handBreakTxt, ScaleMode.ScaleToFit);
@@ -468,11 +468,11 @@ public class SteeringWheel : MonoBehaviour
 
     }
 
-    protected void drawRotatedSteeringWheel(Vector2 centerPoint, float angle, Texture texturr)
+    protected void drawRotatedSteeringWheel(Vector2 centerPoint, float angle, Texture texture)
     {
         // The second rotation undoes the first, so GUI calls made after this one are not rotated.
         GUIUtility.RotateAroundPivot(angle, centerPoint);
-        GUI.DrawTexture(steeringWheelRect, texturr);
+        GUI.DrawTexture(steeringWheelRect, texture);
         GUIUtility.RotateAroundPivot(-angle, centerPoint);
     }
     protected float steerValNormalized = 0;

@@ -14,14 +14,14 @@ public class TaxiDeliveredItem : Collectable {
 	}
 	
 	public bool isPersonWoman(){
-		return (woman); 
+		return woman; 
 	}
 
 	public GameObject getRandomDestination() {
 		
 		// Random.value can be 1.0, so the index is held to the last place; the array must be non-empty.
-		int obgjN = (int)Mathf.Min(UnityEngine.Random.value*possibleDeliveringPlaces.Length, possibleDeliveringPlaces.Length-1);
-		return possibleDeliveringPlaces[obgjN];
+		int placeIndex = (int)Mathf.Min(UnityEngine.Random.value*possibleDeliveringPlaces.Length, possibleDeliveringPlaces.Length-1);
+		return possibleDeliveringPlaces[placeIndex];
 	}
 	
 	public void hidePerson() {

@@ -67,7 +67,7 @@ public class TuningRenderer : GUIRendererObject {
 
 		buttonHeight = (Screen.height - topIntMargin) / 5.5f;
 
-		nameWidth *= Screen.width;;
+		nameWidth *= Screen.width;
 		priceWidth *= Screen.width;
 
 		nameH = buttonHeight - defMargin - defMargin;
@@ -125,7 +125,7 @@ public class TuningRenderer : GUIRendererObject {
 	/// row i + 1.
 	/// </summary>
 	private void renderItemsList(float xx, float yy, float width, float height, ArrayList items, ShopStuffCategory cat, PartSubcategory subcat) {
-		int selectedCarIndex = -1;
+		int selectedRow = -1;
 
 		GUILayout.BeginArea(new Rect(currentX + xx, yy, width, height));
 
@@ -141,12 +141,12 @@ public class TuningRenderer : GUIRendererObject {
 		scrollPosition = GUILayout.BeginScrollView(scrollPosition);
 		// The grid is drawn with no selection, so any value of 0 or above is a click made during
 		// this pass.
-		selectedCarIndex = GUILayout.SelectionGrid(-1, itemStrings, 1);
+		selectedRow = GUILayout.SelectionGrid(-1, itemStrings, 1);
 
-		if (selectedCarIndex >= 0) {
+		if (selectedRow >= 0) {
 			// Picking the default row clears only the slot of the category that is open, and frees
 			// that part only when one was mounted.
-			if (selectedCarIndex == 0) {
+			if (selectedRow == 0) {
 				PartItem item = null;
 
 				if (cat == ShopStuffCategory.PART && (subcat == PartSubcategory.ENGINE) && currentCar.getEngineItem() != null) {
@@ -167,7 +167,7 @@ public class TuningRenderer : GUIRendererObject {
 				if (item != null)
 					gameManager.unmountPartById(item.id);
 			} else {
-				gameManager.mountPartToCarById(((PartItem)items[selectedCarIndex - 1]).id, currentCar.getCarItem().id);
+				gameManager.mountPartToCarById(((PartItem)items[selectedRow - 1]).id, currentCar.getCarItem().id);
 			}
 
 			// Stats are recalculated and saved before the preview is rebuilt, so the new model
@@ -233,7 +233,7 @@ public class TuningRenderer : GUIRendererObject {
 
 		// A CHANGE button is enabled only when there is something to pick or something to take
 		// off.
-		GUI.enabled = ((enginesToMount.Count > 0) || currentCar.getEngineItem() != null) ? true : false;
+		GUI.enabled = enginesToMount.Count > 0 || currentCar.getEngineItem() != null;
 		GUI.Label(new Rect(currentX + defMargin, yy, wideWid, hh), "ENGINE: " + (currentCar.getEngineItem() != null ? currentCar.getEngineItem().itemName : "REGULAR"));
 		if (GUI.Button(new Rect(currentX + xx3_4, yy, narrowWid, hh), "CHANGE")) {
 			renderState = RenderState.SELECTION_LIST;
@@ -245,7 +245,7 @@ public class TuningRenderer : GUIRendererObject {
 		}
 
 		yy += defMargin + hh;
-		GUI.enabled = ((wheelsToMount.Count > 0) || currentCar.getWheelItem() != null) ? true : false;
+		GUI.enabled = wheelsToMount.Count > 0 || currentCar.getWheelItem() != null;
 
 		GUI.Label(new Rect(currentX + defMargin, yy, wideWid, hh), "WHEELS: " + (currentCar.getWheelItem() != null ? currentCar.getWheelItem().itemName : "REGULAR"));
 		if (GUI.Button(new Rect(currentX + xx3_4, yy, narrowWid, hh), "CHANGE")) {
@@ -256,7 +256,7 @@ public class TuningRenderer : GUIRendererObject {
 		}
 
 		yy += defMargin + hh;
-		GUI.enabled = ((weaponsToMount.Count > 0) || currentCar.getWeaponItem() != null) ? true : false;
+		GUI.enabled = weaponsToMount.Count > 0 || currentCar.getWeaponItem() != null;
 
 		GUI.Label(new Rect(currentX + defMargin, yy, wideWid, hh), "WEAPON: " + (currentCar.getWeaponItem() != null ? currentCar.getWeaponItem().itemName : "NONE"));
 		if (GUI.Button(new Rect(currentX + xx3_4, yy, narrowWid, hh), "CHANGE")) {
