@@ -91,7 +91,7 @@ public class MenuScript : MonoBehaviour {
 		// Actions are added after show(), so the renderers must accept buttons added while
 		// visible.
 		activeRenderer.show();
-		addMainViewActionsActions();
+		addMainViewActions();
 		addOptionsActions();
 		addControlsActions();
 		addShopActions();
@@ -251,7 +251,7 @@ public class MenuScript : MonoBehaviour {
 
 	}
 	
-	private void addMainViewActionsActions () {
+	private void addMainViewActions () {
 		mainViewRenderer.addRendererAction("CARS",new ActionClickHandler(onCarsClicked),true);
 		mainViewRenderer.addRendererAction("TUNING",new ActionClickHandler(onTuningClicked),true);
 		mainViewRenderer.addRendererAction("SHOP",new ActionClickHandler(onShopClicked),true);

@@ -30,14 +30,14 @@ public class RaldaraMapMenu : MonoBehaviour
     /// <summary>
     /// Pan speed in world units per second along each axis.
     /// </summary>
-    private float steepX = 2;
+    private float stepX = 2;
     /// <summary>
     /// World bounds the camera position must stay within.
     /// </summary>
     private float cameraMaxX = 45;
     private float cameraMinX = 32;
     
-    private float steepZ = 2;
+    private float stepZ = 2;
     private float cameraMaxZ = -6;
     private float cameraMinZ = -16;
     
@@ -217,24 +217,24 @@ public class RaldaraMapMenu : MonoBehaviour
 		// Direction buttons are square, bar-content sized, and laid out left to right with a
 		// margin between.
 		if (GUI.RepeatButton(new Rect(defLeft, top, bottomBarContentHeight, bottomBarContentHeight), leftButtonTexture) ){
-       		moveX=-steepX;
+       		moveX=-stepX;
        	}
        	defLeft += defMargin+bottomBarContentHeight;
 		
 		if (GUI.RepeatButton(new Rect(defLeft, top, bottomBarContentHeight, bottomBarContentHeight), rightButtonTexture) ){
-       		moveX=steepX;
+       		moveX=stepX;
        	}
        	defLeft += defMargin+bottomBarContentHeight;
        	
        	
        	
 		if (GUI.RepeatButton(new Rect(defLeft, top, bottomBarContentHeight, bottomBarContentHeight), upButtonTexture) ){
-       		moveZ=steepZ;
+       		moveZ=stepZ;
        	}
        	defLeft += defMargin+bottomBarContentHeight;
 		
 		if (GUI.RepeatButton(new Rect(defLeft, top, bottomBarContentHeight, bottomBarContentHeight), downButtonTexture) ){
-       		moveZ=-steepZ;
+       		moveZ=-stepZ;
        	}
 	}
 	

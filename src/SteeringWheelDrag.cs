@@ -8,7 +8,7 @@ public class SteeringWheelDrag : SteeringWheel
 {
     protected float prevAngle; 
     protected float dragStartAngle;
-    protected Vector2 prefSteeringWheelTouchPosition = Vector2.zero;
+    protected Vector2 prevSteeringWheelTouchPosition = Vector2.zero;
     protected int steeringWheelFingerId = -1;
     /// <summary>
     /// Controls how fast the released wheel returns to centre. Each frame it moves 6 * deltaTime of
@@ -32,7 +32,7 @@ public class SteeringWheelDrag : SteeringWheel
         if (steeringWheelFingerId != -1)
         {
             steeringWheelFingerId = -1;
-            prefSteeringWheelTouchPosition = Vector2.zero;
+            prevSteeringWheelTouchPosition = Vector2.zero;
             // Keeps the released angle as the base for the next drag.
             dragStartAngle = currentAngle;
         }
@@ -46,9 +46,9 @@ public class SteeringWheelDrag : SteeringWheel
     }
     protected void handleSteeringWheelDragStart(Vector2 posInverted, int tId)
     {
-        prefSteeringWheelTouchPosition = posInverted;
-        prefSteeringWheelTouchPosition.y = Screen.height - prefSteeringWheelTouchPosition.y;
-        prevAngle = getAngleFromPositions(wheelLocation, prefSteeringWheelTouchPosition);
+        prevSteeringWheelTouchPosition = posInverted;
+        prevSteeringWheelTouchPosition.y = Screen.height - prevSteeringWheelTouchPosition.y;
+        prevAngle = getAngleFromPositions(wheelLocation, prevSteeringWheelTouchPosition);
         // Uses the same wrap as the base class, so start and move angles are compared in one
         // range.
         if (prevAngle < -180)
@@ -103,7 +103,7 @@ public class SteeringWheelDrag : SteeringWheel
                     posInverted = Input.GetTouch(i).position;
                     // Vector2.zero means no drag is active. A grab made at the exact screen origin
                     // would look like no drag.
-                    if (prefSteeringWheelTouchPosition != Vector2.zero)
+                    if (prevSteeringWheelTouchPosition != Vector2.zero)
                     {
                         if (steeringWheelFingerId == Input.GetTouch(i).fingerId)
                         {
